@@ -39,6 +39,49 @@ namespace ECOSample1
 		#endregion
 	}
 
+	#region List interfaces
+
+	/// <summary>
+	/// A list of Task, as Task.TaskListAdapter gives it.
+	/// </summary>
+	public interface ITaskList : IList
+	{
+		new Task this[int index] { get; set; }
+		int Add(Task value);
+		bool Contains(Task value);
+		int IndexOf(Task value);
+		void Insert(int index, Task value);
+		void Remove(Task value);
+	}
+
+	/// <summary>
+	/// A list of Project, as Project.ProjectListAdapter gives it.
+	/// </summary>
+	public interface IProjectList : IList
+	{
+		new Project this[int index] { get; set; }
+		int Add(Project value);
+		bool Contains(Project value);
+		int IndexOf(Project value);
+		void Insert(int index, Project value);
+		void Remove(Project value);
+	}
+
+	/// <summary>
+	/// A list of WorkItem, as WorkItem.WorkItemListAdapter gives it.
+	/// </summary>
+	public interface IWorkItemList : IList
+	{
+		new WorkItem this[int index] { get; set; }
+		int Add(WorkItem value);
+		bool Contains(WorkItem value);
+		int IndexOf(WorkItem value);
+		void Insert(int index, WorkItem value);
+		void Remove(WorkItem value);
+	}
+
+	#endregion
+
 	/// <summary>
 	/// Definition of class Task
 	/// </summary>

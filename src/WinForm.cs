@@ -588,6 +588,8 @@ namespace ECOSample1
                     mi_ta_New.Enabled = true;
                     mi_ta_Del.Enabled = true;
                     mi_wi_New.Enabled = true;
+                    taskForNewWorkItems = cmHitObject as Task;
+                    timeForNewWorkItems = gantt1.DateScaler.StartTime;
                 }
 			}
 			else
@@ -605,7 +607,7 @@ namespace ECOSample1
                     if (ti1 != null)
                     {
                         cmHitObject = (ti1.ListItemWhenDataBound() as RenderedTuple).Element.AsObject;
-                        mi_wi_Del.Enabled = true;
+                        mi_wi_Del.Enabled = cmHitObject is WorkItem;
                     }
                 }
 			}
@@ -615,6 +617,7 @@ namespace ECOSample1
 
 		private void mi_AutoForm_Click(object sender, System.EventArgs e)
 		{
+			new AutoForm(cmHitObject).Show();
 		}
 
 		private void mi_proj_New_Click(object sender, System.EventArgs e)
