@@ -124,6 +124,14 @@ namespace Tests
 		}
 
 		/// <summary>
+		/// How many pixels that many days take on the date scale.
+		/// </summary>
+		public int Pixels(int days)
+		{
+			return Gantt.DateScaler.TimeToPixel(Gantt.DateScaler.StartTime.AddDays(days));
+		}
+
+		/// <summary>
 		/// Places the pointer at p on the control and raises the context menu; gives the menu's items.
 		/// </summary>
 		public Menu.MenuItemCollection Popup(Control control, Point p)
