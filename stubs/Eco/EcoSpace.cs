@@ -74,12 +74,7 @@ namespace Borland.Eco.Handles
 
 		internal void SubscribeToExtent(UmlClass c, ISubscriber subscriber)
 		{
-			if (subscriber == null)
-				return;
-			if (m_ExtentSubscribers[c] == null)
-				m_ExtentSubscribers[c] = new ArrayList();
-			if (!((ArrayList) m_ExtentSubscribers[c]).Contains(subscriber))
-				((ArrayList) m_ExtentSubscribers[c]).Add(subscriber);
+			m_ExtentSubscribers[c] = Subscribe((ArrayList) m_ExtentSubscribers[c], subscriber);
 		}
 
 		internal void RemoveFromExtent(ObjectContent content)
@@ -93,6 +88,18 @@ namespace Borland.Eco.Handles
 		{
 			if (!m_Dirty.Contains(obj))
 				m_Dirty.Add(obj);
+		}
+
+		/// <summary>
+		/// Adds a subscriber, if any, to a list once; makes the list when there is none.
+		/// </summary>
+		internal static ArrayList Subscribe(ArrayList subscribers, ISubscriber subscriber)
+		{
+			if (subscribers == null)
+				subscribers = new ArrayList();
+			if (subscriber != null && !subscribers.Contains(subscriber))
+				subscribers.Add(subscriber);
+			return subscribers;
 		}
 
 		/// <summary>

@@ -123,12 +123,7 @@ namespace Borland.Eco.ObjectImplementation
 
 		public void Subscribe(int index, ISubscriber subscriber)
 		{
-			if (subscriber == null)
-				return;
-			if (m_Subscribers[index] == null)
-				m_Subscribers[index] = new ArrayList();
-			if (!m_Subscribers[index].Contains(subscriber))
-				m_Subscribers[index].Add(subscriber);
+			m_Subscribers[index] = DefaultEcoSpace.Subscribe(m_Subscribers[index], subscriber);
 		}
 
 		internal void Changed(int index)
