@@ -208,9 +208,9 @@ namespace ECOSample1
 			// constructor keeps the content it was given.
 			if (_content == null)
 			{
-				IInternalObjectContentFactory e = (IInternalObjectContentFactory) serviceProvider.GetEcoService(typeof(IInternalObjectContentFactory));
+				IInternalObjectContentFactory factory = (IInternalObjectContentFactory) serviceProvider.GetEcoService(typeof(IInternalObjectContentFactory));
 
-				_content = e.CreateContent(this);
+				_content = factory.CreateContent(this);
 			}
 		}
 
@@ -219,11 +219,11 @@ namespace ECOSample1
 		{
 			if (_content != null)
 			{
-				IInternalObjectContentFactory e = (IInternalObjectContentFactory) serviceProvider.GetEcoService(typeof(IInternalObjectContentFactory));
+				IInternalObjectContentFactory factory = (IInternalObjectContentFactory) serviceProvider.GetEcoService(typeof(IInternalObjectContentFactory));
 
 				// Hands the half-built content back to the factory before the reference is
 				// cleared. Clearing first would leave no content to pass to the factory.
-				e.CreateContentFailed(_content, this);
+				factory.CreateContentFailed(_content, this);
 
 				_content = null;
 			}
@@ -485,9 +485,9 @@ namespace ECOSample1
 		{
 			if (_content == null)
 			{
-				IInternalObjectContentFactory e = (IInternalObjectContentFactory) serviceProvider.GetEcoService(typeof(IInternalObjectContentFactory));
+				IInternalObjectContentFactory factory = (IInternalObjectContentFactory) serviceProvider.GetEcoService(typeof(IInternalObjectContentFactory));
 
-				_content = e.CreateContent(this);
+				_content = factory.CreateContent(this);
 			}
 		}
 
@@ -496,9 +496,9 @@ namespace ECOSample1
 		{
 			if (_content != null)
 			{
-				IInternalObjectContentFactory e = (IInternalObjectContentFactory) serviceProvider.GetEcoService(typeof(IInternalObjectContentFactory));
+				IInternalObjectContentFactory factory = (IInternalObjectContentFactory) serviceProvider.GetEcoService(typeof(IInternalObjectContentFactory));
 
-				e.CreateContentFailed(_content, this);
+				factory.CreateContentFailed(_content, this);
 
 				_content = null;
 			}
@@ -706,9 +706,9 @@ namespace ECOSample1
 		{
 			if (_content == null)
 			{
-				IInternalObjectContentFactory e = (IInternalObjectContentFactory) serviceProvider.GetEcoService(typeof(IInternalObjectContentFactory));
+				IInternalObjectContentFactory factory = (IInternalObjectContentFactory) serviceProvider.GetEcoService(typeof(IInternalObjectContentFactory));
 
-				_content = e.CreateContent(this);
+				_content = factory.CreateContent(this);
 			}
 		}
 
@@ -717,9 +717,9 @@ namespace ECOSample1
 		{
 			if (_content != null)
 			{
-				IInternalObjectContentFactory e = (IInternalObjectContentFactory) serviceProvider.GetEcoService(typeof(IInternalObjectContentFactory));
+				IInternalObjectContentFactory factory = (IInternalObjectContentFactory) serviceProvider.GetEcoService(typeof(IInternalObjectContentFactory));
 
-				e.CreateContentFailed(_content, this);
+				factory.CreateContentFailed(_content, this);
 
 				_content = null;
 			}
