@@ -712,22 +712,19 @@ namespace ECOSample1
 
 		/// <summary>
 		/// Supplies the derived Start and Stop columns of a project, shared by the list handle and
-		/// the per-project handles. The result variable is created as a DateTime, and only its type
-		/// is taken from min and max.
+		/// the per-project handles. The result variable is created as a DateTime.
 		/// </summary>
 		private void expressionHandle_projects_DeriveValue(object sender, Borland.Eco.Handles.DeriveEventArgs e)
 		{
 			Project p = e.RootElement.AsObject as Project;
 			if (e.Name == "Start")
 			{
-                DateTime min = DateTime.MaxValue;
-				e.ResultElement = EcoSpace.VariableFactoryService.CreateVariable(min.GetType());
+				e.ResultElement = EcoSpace.VariableFactoryService.CreateVariable(typeof(DateTime));
                 e.ResultElement.AsObject = TraverseProjectAndFind(p, true, e.ResubscribeSubscriber);
 			} 
 			else if (e.Name == "Stop")
 			{
-				DateTime max = DateTime.MaxValue;
-				e.ResultElement = EcoSpace.VariableFactoryService.CreateVariable(max.GetType());
+				e.ResultElement = EcoSpace.VariableFactoryService.CreateVariable(typeof(DateTime));
                 e.ResultElement.AsObject = TraverseProjectAndFind(p, false, e.ResubscribeSubscriber);
 			}
 		}
